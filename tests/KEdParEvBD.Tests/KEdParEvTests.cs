@@ -14,10 +14,16 @@ namespace KEdParEvBD.Tests
             this.server = server;
         }
 
-        private KEdParEv Ingresar(string usuario)
+        private KEdParEv Conectar()
         {
             KEdParEv cliente = new KEdParEv();
             cliente.Set_Appserver(server.Server, "KEdParEv");
+            return cliente;
+        }
+
+        private KEdParEv Ingresar(string usuario)
+        {
+            KEdParEv cliente = Conectar();
             object dataOut;
             string error;
             Assert.Equal(0, cliente.ProgramLogin(new object[] { usuario }, out dataOut, out error));
@@ -48,8 +54,7 @@ namespace KEdParEvBD.Tests
             Ingresar("ana");
             Assert.Contains("ProgramLogin ana", server.Output);
 
-            KEdParEv cliente = new KEdParEv();
-            cliente.Set_Appserver(server.Server, "KEdParEv");
+            KEdParEv cliente = Conectar();
             object dataOut;
             string error;
             Assert.Equal(1, cliente.ProgramLogin(new object[] { "" }, out dataOut, out error));
@@ -111,8 +116,7 @@ namespace KEdParEvBD.Tests
         [Fact]
         public void Faults_LleganComoCOMException()
         {
-            KEdParEv cliente = new KEdParEv();
-            cliente.Set_Appserver(server.Server, "KEdParEv");
+            KEdParEv cliente = Conectar();
             object dataOut;
             Assert.Equal("Sesion sin ingreso", Assert.Throws<COMException>(() => cliente.Generic(new object[] { 1 }, out dataOut)).Message);
 
