@@ -313,13 +313,13 @@ namespace KEdParEvBD
             {
                 p_data_out = 0;
                 p_txtError = commEx.Message;
-                return 0;
+                return 1;
             }        
             catch (TimeoutException commEx)
             {
                 p_data_out = 0;
                 p_txtError = commEx.Message;
-                return 0;
+                return 1;
             }        
 
             catch (Exception e)

@@ -144,6 +144,16 @@ namespace KEdParEvBD.Tests
             int recsOut;
             Assert.Equal(new object[] { "fila" }, Leer(cliente, "RECONEXION", out recsOut));
             Assert.Equal(3, server.Count("ProgramLogin luis"));
+
+            server.Stop();
+            try
+            {
+                Assert.Throws<COMException>(() => cliente.EjecutarSQL(new object[] { "SELECT 1" }, out dataOut, out error));
+            }
+            finally
+            {
+                server.Start();
+            }
         }
 
         [Fact]
