@@ -7,7 +7,7 @@ namespace KEdParEvBD
     [ComVisible(true), Guid("4750D2CC-36B5-4990-95AD-A16307AABBDF")]
     public interface IKEdParEv
     {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string server, string service);
         int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
         int Generic(object pDataIN, out object pDataOUT);
         DateTime BuscarFechaServidor();

@@ -16,8 +16,8 @@ namespace KEdParEvBD
        private object g_data_out;
        private string g_Txterror;
 
-       private string g_valueA;
-       private string g_valueB;
+       private string g_server;
+       private string g_service;
 
        private const string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
 
@@ -27,7 +27,7 @@ namespace KEdParEvBD
 
         private void InicializaServer()
         {
-            Set_Appserver(this.g_valueA, this.g_valueB);
+            Set_Appserver(this.g_server, this.g_service);
 
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
             {
@@ -593,12 +593,12 @@ namespace KEdParEvBD
 
 
 
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string server, string service)
         {
-            this.g_valueA = valueA;
-            this.g_valueB = valueB;
+            this.g_server = server;
+            this.g_service = service;
 
-            com = (new KactusDiscovery.ServiceWrapper<ServiceReference.IKEdParEvWCF>(valueA, valueB)).Channel;
+            com = (new KactusDiscovery.ServiceWrapper<ServiceReference.IKEdParEvWCF>(server, service)).Channel;
         }
 
         private void OnChannelFaulted(object sender, EventArgs e)

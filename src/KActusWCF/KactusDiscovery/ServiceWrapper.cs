@@ -2,15 +2,14 @@ using System.ServiceModel;
 
 namespace KactusDiscovery
 {
-    // Opens the channel to a service of the Kactus application server:
-    // valueA is the server's host (with :port where it is not the default), valueB the service's name.
+    // Opens the channel to a service of the Kactus application server; server is its host, with :port where it is not the default.
     public class ServiceWrapper<T>
     {
         private ChannelFactory<T> factory;
 
-        public ServiceWrapper(string valueA, string valueB)
+        public ServiceWrapper(string server, string service)
         {
-            factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None), new EndpointAddress("net.tcp://" + valueA + "/" + valueB));
+            factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None), new EndpointAddress("net.tcp://" + server + "/" + service));
         }
 
         public T Channel
