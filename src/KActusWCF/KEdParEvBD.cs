@@ -56,7 +56,7 @@ namespace KEdParEvBD
                 COMException comex = new COMException(ex.Message);
                 throw comex;
             }
-            catch (CommunicationException ceex)
+            catch (CommunicationException)
             {
                 this.InicializaServer();
                 object obj = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
@@ -70,7 +70,7 @@ namespace KEdParEvBD
                 }
             }
 
-            catch (TimeoutException teex)
+            catch (TimeoutException)
             {
                 this.InicializaServer();
                 object obj = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
@@ -116,14 +116,14 @@ namespace KEdParEvBD
                 COMException comex = new COMException(ex.Message);
                 throw comex;
             }
-            catch (CommunicationException ceex)
+            catch (CommunicationException)
             {
                 this.InicializaServer();
                 object obj = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref varParams, ref OwnerData);
                 Params = "";
                 return obj;
             }
-            catch (TimeoutException teex)
+            catch (TimeoutException)
             {
                 this.InicializaServer();
                 object obj = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref varParams, ref OwnerData);
@@ -156,7 +156,7 @@ namespace KEdParEvBD
                 COMException comex = new COMException(ex.Message);
                 throw comex;
             }
-            catch (CommunicationException ceex)
+            catch (CommunicationException)
             {
                 this.InicializaServer();
                 return com.AS_DataRequest(ProviderName, varData);
@@ -184,7 +184,7 @@ namespace KEdParEvBD
                 COMException comex = new COMException(ex.Message);
                 throw comex;
             }
-            catch (CommunicationException ceex)
+            catch (CommunicationException)
             {
                 this.InicializaServer();
                 return com.AS_GetProviderNames();
@@ -213,7 +213,7 @@ namespace KEdParEvBD
                 COMException comex = new COMException(ex.Message);
                 throw comex;
             }
-            catch (CommunicationException ceex)
+            catch (CommunicationException)
             {
                 this.InicializaServer();
                 return com.AS_GetParams(ProviderName, ref OwnerData);
@@ -241,7 +241,7 @@ namespace KEdParEvBD
                 COMException comex = new COMException(ex.Message);
                 throw comex;
             }
-            catch (CommunicationException ceex)
+            catch (CommunicationException)
             {
                 this.InicializaServer();
                 return com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
@@ -532,7 +532,7 @@ namespace KEdParEvBD
                 COMException comex = new COMException(ex.Message);
                 throw comex;
             }
-            catch (CommunicationException cEx)
+            catch (CommunicationException)
             {
                 this.InicializaServer();
                 object[] aDataIN = (object[])pDataIN;
@@ -541,7 +541,7 @@ namespace KEdParEvBD
                 pDataOUT = out_var;
                 return resultado;
             }
-            catch (TimeoutException teex)
+            catch (TimeoutException)
             {
                 this.InicializaServer();
                 object[] aDataIN = (object[])pDataIN;
