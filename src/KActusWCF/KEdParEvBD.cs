@@ -35,7 +35,6 @@ namespace KEdParEvBD
             }
         }
 
-        #region Midas.IAppServer Members
         #region IAppServer Members
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
         {
@@ -285,8 +284,6 @@ namespace KEdParEvBD
                 throw comex;
             }
        }
-
-        #endregion
 
         #endregion
 
